@@ -1,0 +1,23 @@
+using UnityEngine;
+using System.Security.Cryptography;
+using System;
+using System.Text;
+
+namespace MiteTix
+{
+    public class HashSHA1 : IHash
+    {
+        public String GetHash(String value)
+        {
+            StringBuilder Sb = new StringBuilder();
+
+            HashAlgorithm hash = SHA1.Create();
+            byte[] result = hash.ComputeHash(System.Text.Encoding.UTF8.GetBytes(value));
+
+            foreach (byte b in result)
+                Sb.Append(b.ToString("X2"));
+
+            return Sb.ToString();
+        }
+    }
+}

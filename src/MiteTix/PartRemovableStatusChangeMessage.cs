@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace MiteTix
+{
+    public class PartRemovableStatusChangeMessage
+    {
+        public PartRemovableStatusChangeMessage()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using UnityEngine;
+
+namespace MiteTix
+{
+	public class SimMessageReceiver : MonoBehaviour, IHandleMessage<ChangeStateMessage>
+	{
+		#region SerializeField members
+        [SerializeField] private string _sender;
+        [SerializeField] private string _startChannel;
+        [SerializeField] private ChangeAnimatorStateItem[] _channels;
+		#endregion
+
+        private Animator _animator;
+
+        #region IHandleMessage
+        public void OnMessage(ChangeStateMessage message)
+        {
+            if (message.sender != _sender)
+            {
+                return;
+            }
+
+            foreach (ChangeAnimatorStateItem channel in _channels )
+            {
+                if (channel.message == message.message)
+                {
+                    SetChannel(channel);
+                }
+            }
+        }
+        #endregion
+
+        #region MonoBehaviour
+        private void Awake()
+        {
+            _animator = GetComponent<Animator>();
+        }
+
+        private void Start()
+        {
+            foreach (ChangeAnimatorStateItem channel in _channels )
+            {
+                if (channel.message == _startChannel)
+                {
+                    SetChannel(channel);
+                }
+            }
+        }
+
+        private void OnEnable()
+        {
+            Services.messageBus.Subscribe<ChangeStateMessage>(this);
+        }
+
+        private void OnDisable()
+        {
+            Services.messageBus.Unsubscribe<ChangeStateMessage>(this);
+        }
+        #endregion
+
+        #region Private
+        private void SetChannel(ChangeAnimatorStateItem channel)
+        {
+            Animator _current;
+            if (channel.target != null)
+            {
+                _current = channel.target.GetComponent<Animator>();
+
+                if (_current == null)
+                {
+                    Debug.LogError("[" + name + "] Target z Channel [" + channel.message + "] nie ma komponentu Animator!");
+                    return;
+                }
+            }
+            else
+            {
+                if (_animator == null)
+                {
+                    Debug.LogError("[" + name + "] Brakuje komponentu Animator!");
+                    return;
+                }
+
+                _current = _animator;
+            }
+
+            if (channel.animatorPropType == AnimatorPropType.Boolean)
+            {
+                bool _boolVal;
+                if (bool.TryParse(channel.animatorPropValue, out _boolVal))
+                {
+                    _current.SetBool(channel.animatorPropName, _boolVal);
+                }
+                else
+                {
+                    Debug.LogError("[" + name + "] Niepoprawna wartość w animationPropValue lub błędny typ!");
+                }
+            }
+            else if ( channel.animatorPropType == AnimatorPropType.Float)
+            {
+                _current.SetFloat(channel.animatorPropName, float.Parse(channel.animatorPropValue));
+            }
+            else if ( channel.animatorPropType == AnimatorPropType.Integer)
+            {
+                _current.SetInteger( channel.animatorPropName, int.Parse(channel.animatorPropValue));
+            }
+
+        }
+
+        public enum AnimatorPropType {
+            Boolean,
+            Integer,
+            Float
+        }
+        #endregion
+    }
+
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace MiteTix
+{
+    public class SimpleDebug : MonoBehaviour
+    {
+    }
+}

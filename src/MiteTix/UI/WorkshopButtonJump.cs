@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace MiteTix.UI
+{
+    /// <summary>
+    /// Plays the UIJump clip whenever the player opens; the clip must exist on the Animation
+    /// component.
+    /// </summary>
+    [RequireComponent(typeof(Animation))]
+    public class WorkshopButtonJump : MonoBehaviour, IHandleMessage<PlayerMessage>
+    {
+        private Animation _animation;
+
+        public WorkshopButtonJump()
+        {
+
+        }
+
+        public void OnMessage(PlayerMessage message)
+        {
+            if (message.action == PlayerMessage.PlayerAction.Open)
+            {
+                _animation.CrossFade("UIJump");
+            }
+        }
+
+        /// <summary>
+        /// Fetched in Awake so the component is ready before messages arrive after Start.
+        /// </summary>
+        private void Awake()
+        {
+            _animation = GetComponent<Animation>();
+        }
+
+        void Start()
+        {
+            Services.messageBus.Subscribe<PlayerMessage>(this);
+        }
+
+        private void OnDestroy()
+        {
+            Services.messageBus.Unsubscribe<PlayerMessage>(this);
+        }
+    }
+}
