@@ -97,7 +97,7 @@ namespace MiteTix.UI
         #region MessageHandling
         public void OnMessage(PlayerMessage message)
         {
-            if(message.action == PlayerMessage.Action.PlayerPlacePartWrongTool)                 
+            if(message.action == PlayerMessage.PlayerAction.UseWrongTool)                 
             {                                                                                   
 				ShowOverhintWrongTool();
             }                                                                                                                                                

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace MiteTix.UI
 {
     /// <summary>
-    /// Plays the UIJump clip whenever the player opens; the clip must exist on the Animation
+    /// Plays the UIJump clip whenever the player is told to fetch another tool; the clip must exist on the Animation
     /// component.
     /// </summary>
     [RequireComponent(typeof(Animation))]
@@ -18,7 +18,7 @@ namespace MiteTix.UI
 
         public void OnMessage(PlayerMessage message)
         {
-            if (message.action == PlayerMessage.PlayerAction.Open)
+            if (message.action == PlayerMessage.PlayerAction.SuggestedTool)
             {
                 _animation.CrossFade("UIJump");
             }

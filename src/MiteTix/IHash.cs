@@ -1,0 +1,9 @@
+using System;
+
+namespace MiteTix
+{
+    public interface IHash
+    {
+        String GetHash(String value);
+    }
+}
