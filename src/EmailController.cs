@@ -28,10 +28,16 @@ public class EmailController : MonoBehaviour
 
     private bool isPopupActice;
 
+    [SerializeField]
     private string SMTPClient = "2y1WYvdqt8n/GxI+w+1ynw==";
+    [SerializeField]
     private string SMTPPort = "TSslxoYURPVU1Donx0psGw==";
+    [SerializeField]
     private string UserName = "xz1owHWL/T2WjSDpdJlzQ6ITOxIHdvkeiV0aNivfdyM=";
+    [SerializeField]
     private string UserPass = "PtUzm+fCyWo1o6pOW+gjzQ==";
+    [SerializeField]
+    private string MailTo;
 
     private string Subject = "Simulator MRI Fuse - new user checks application";
     private string Body = "User e-mail: {0}";
@@ -74,8 +80,8 @@ public class EmailController : MonoBehaviour
 
             string body = string.Format(Body, _emailToText.text);
 
-            string MailTo = _crt.Decrypt("");
-            EmailSender.Send(MailTo, Subject, body, null, SendCompletedCallback);
+            string mailTo = _crt.Decrypt(MailTo);
+            EmailSender.Send(mailTo, Subject, body, null, SendCompletedCallback);
         }
         else
         {
