@@ -27,7 +27,7 @@ namespace Tests
             Application.logMessageReceived += OnLog;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Application.logMessageReceived -= OnLog;
             EngineHost.Reset();
