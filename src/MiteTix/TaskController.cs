@@ -44,10 +44,12 @@ namespace MiteTix
         }
 
         /// <summary>
-        /// Any part state change cancels the pending hint and re-evaluates the current task.
+        /// Any part state change cancels the pending hint and re-evaluates the current task, until
+        /// the chain is finished.
         /// </summary>
         public void OnMessage(ChangeStateMessage message)
         {
+            if (_isFinshed) return;
             StopAllCoroutines();
             Run(_currenTaskIndex);
             Debug.Log("<TaskController:RecriveChangeStateMessage> Sender:" + message.sender + " - Message(model status):" + message.message);
