@@ -41,7 +41,7 @@ public static class Commands
         switch (command)
         {
             case "button":
-                Button button = FindButton(arg);
+                Button button = Find<Button>(arg);
                 if (button == null) return "no active button " + arg;
                 EngineHost.ClickButton(button);
                 return null;
@@ -81,8 +81,7 @@ public static class Commands
             case "type":
                 int split = arg.IndexOf(' ');
                 string fieldName = split < 0 ? arg : arg.Substring(0, split);
-                InputField field = All().Where(g => g.name == fieldName)
-                    .Select(g => g.GetComponent<InputField>()).FirstOrDefault(f => f != null);
+                InputField field = Find<InputField>(fieldName);
                 if (field == null) return "no active input field " + fieldName;
                 field.text = split < 0 ? "" : arg.Substring(split + 1);
                 return null;
@@ -125,10 +124,10 @@ public static class Commands
         return All().FirstOrDefault(g => g.name == name);
     }
 
-    /// <summary>The active Button of that name, or null.</summary>
-    public static Button FindButton(string name)
+    /// <summary>The component T of an active object of that name, or null.</summary>
+    public static T Find<T>(string name) where T : Component
     {
-        return All().Where(g => g.name == name).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null);
+        return All().Where(g => g.name == name).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
     }
 
     /// <summary>For click and hover: of the objects with that name, one with a collider first.</summary>
