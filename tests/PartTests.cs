@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using Example;
 using MiteTix;
 using UnityEngine;
@@ -114,6 +116,8 @@ namespace Tests
             Run("click HatchModel", "wait 2.7");
             Assert.True(Find<Animator>("HatchModel").GetBool("Open"));
             Assert.Equal("Open", Find<Animator>("HatchModel").currentState);
+            Assert.Equal("Get", Find<SimModelAnimator>("HatchModel").modelState);
+            Assert.Equal(Color.white, Find<MeshRenderer>("HatchModel").sharedMaterial.color);
         }
 
         [Fact]
@@ -175,6 +179,24 @@ namespace Tests
             Assert.True(screen.GetBool("Rebooting"));
             Run("release");
             Assert.True(Find("ResetButton").transform.position == rest);
+
+            // A number in a channel reads the same under a locale with a decimal comma.
+            Scenes.Set(Find<SimMessageReceiver>("ComputerScreen"), "_channels", new[] { new ChangeAnimatorStateItem
+            {
+                message = "Dim", animatorPropType = SimMessageReceiver.AnimatorPropType.Float,
+                animatorPropName = "Brightness", animatorPropValue = "0.5",
+            } });
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pl-PL");
+            try
+            {
+                Services.messageBus.Post(new ChangeStateMessage(Find("Computer"), "Computer", "Dim"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(0.5f, screen.GetFloat("Brightness"));
 
             Assert.Equal(Color.green, Find<MeshRenderer>("PowerLamp").sharedMaterial.color);
             Run("click PowerSwitchModel", "wait 2.7");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace MiteTix
@@ -98,11 +99,27 @@ namespace MiteTix
             }
             else if ( channel.animatorPropType == AnimatorPropType.Float)
             {
-                _current.SetFloat(channel.animatorPropName, float.Parse(channel.animatorPropValue));
+                float _floatVal;
+                if (float.TryParse(channel.animatorPropValue, NumberStyles.Float, CultureInfo.InvariantCulture, out _floatVal))
+                {
+                    _current.SetFloat(channel.animatorPropName, _floatVal);
+                }
+                else
+                {
+                    Debug.LogError("[" + name + "] Niepoprawna wartość w animationPropValue lub błędny typ!");
+                }
             }
             else if ( channel.animatorPropType == AnimatorPropType.Integer)
             {
-                _current.SetInteger( channel.animatorPropName, int.Parse(channel.animatorPropValue));
+                int _intVal;
+                if (int.TryParse(channel.animatorPropValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out _intVal))
+                {
+                    _current.SetInteger( channel.animatorPropName, _intVal);
+                }
+                else
+                {
+                    Debug.LogError("[" + name + "] Niepoprawna wartość w animationPropValue lub błędny typ!");
+                }
             }
 
         }

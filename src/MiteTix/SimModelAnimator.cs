@@ -108,11 +108,15 @@ namespace MiteTix
         void Get()
         {
             _animator.SetBool("Open", true);
+            _state = State.Get;
+            UpdateView();
         }
 
         void Put()
         {
             _animator.SetBool("Open", false);
+            _state = State.Put;
+            UpdateView();
         }
 
 
