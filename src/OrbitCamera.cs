@@ -37,7 +37,7 @@ public class OrbitCamera : MonoBehaviour
         y = yStart;
         x = ClampAngle(x, xMinLimit, xMaxLimit);
         y = ClampAngle(y, yMinLimit, yMaxLimit);
-        distance = Mathf.Clamp((transform.position - target.position).magnitude, minDistance, maxDistance);
+        distance = Mathf.Clamp((transform.position - _lookAtPoint).magnitude, minDistance, maxDistance);
         var rotation = Quaternion.Euler(y, x, 0);
         var negDistance = new Vector3(0.0f, 0.0f, -distance);
         var position = rotation * negDistance + _lookAtPoint;

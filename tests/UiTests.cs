@@ -160,6 +160,15 @@ namespace Tests
             Near(new Vector3(330, 15, 0), Find("Computer Camera").transform.eulerAngles);
             // The orbit camera, switched off, ignored the wheel held since.
             Assert.Equal(15f, OrbitDistance(), 3);
+
+            // With no target it orbits the origin at its distance from there.
+            Run("axis Mouse ScrollWheel 0");
+            var free = At(Make("Free Camera"), 0f, 0f, -7f);
+            free.AddComponent<Camera>();
+            free.AddComponent<OrbitCamera>();
+            EngineHost.Step();
+            Assert.Empty(errors);
+            Near(new Vector3(0, 0, -7), free.transform.position);
         }
 
         [Fact]
