@@ -92,6 +92,12 @@ public class EmailController : MonoBehaviour
 
     void SendCompletedCallback(System.Object arg1, AsyncCompletedEventArgs arg2)
     {
+        if (arg2.Error != null)
+        {
+            infoMessage.gameObject.SetActive(false);
+            errorMessage.gameObject.SetActive(true);
+            return;
+        }
         _background.gameObject.SetActive(false);
         _crossroadEmail.SetActive(false);
     }

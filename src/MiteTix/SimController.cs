@@ -31,7 +31,10 @@ namespace MiteTix
 
             InitParts();
             Invoke("Disassembly", 1f);
+        }
 
+        void OnEnable()
+        {
             Services.messageBus.Subscribe<ChangeToolMessage>(this);
             Services.messageBus.Subscribe<SimMessage>(this);
         }
