@@ -113,21 +113,19 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color> { { "_Color", Color.white } };
-		readonly HashSet<string> keywords = new HashSet<string>();
 
 		public Material() { name = "Material"; }
 		public Material(Material source)
 		{
 			name = source.name;
 			colors = new Dictionary<string, Color>(source.colors);
-			keywords = new HashSet<string>(source.keywords);
 		}
 
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.black; }
 		public void SetColor(string name, Color value) => colors[name] = value;
-		public void EnableKeyword(string keyword) => keywords.Add(keyword);
-		public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
+		// No renderer: a shader keyword changes nothing.
+		public void EnableKeyword(string keyword) { }
 	}
 
 	public class Sprite : Object { }
@@ -168,7 +166,6 @@ namespace UnityEngine
 		}
 		public bool GetBool(string name) => Get(name, false);
 		public void SetInteger(string name, int value) => values[name] = value;
-		public int GetInteger(string name) => Get(name, 0);
 		public void SetFloat(string name, float value) => values[name] = value;
 		public float GetFloat(string name) => Get(name, 0f);
 		T Get<T>(string name, T none) { object v; return values.TryGetValue(name, out v) && v is T ? (T)v : none; }

@@ -180,7 +180,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Write(LogType.Log, "", message, "");
-		public static void LogWarning(object message) => Write(LogType.Warning, "WARNING: ", message, "");
 		public static void LogError(object message) => Write(LogType.Error, "ERROR: ", message, "");
 		public static void LogException(Exception e) => Write(LogType.Exception, "ERROR: ", e.GetType().Name + ": " + e.Message, e.StackTrace);
 
@@ -230,7 +229,6 @@ namespace UnityEngine.SceneManagement
 
 		public static int sceneCount => scenes.Count;
 		public static Scene GetSceneAt(int index) => new Scene(scenes[index]);
-		public static Scene GetActiveScene() => new Scene(active);
 		public static Scene GetSceneByName(string name) => new Scene(scenes.FirstOrDefault(s => s.name == name));
 
 		// Takes effect at the start of the next frame.
