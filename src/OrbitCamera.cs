@@ -32,7 +32,6 @@ public class OrbitCamera : MonoBehaviour
         _camera = GetComponent<Camera>();
         _lookAtPoint = target == null ? Vector3.zero : target.position;
         transform.LookAt(target);
-        var angles = transform.eulerAngles;
         x = xStart;
         y = yStart;
         x = ClampAngle(x, xMinLimit, xMaxLimit);

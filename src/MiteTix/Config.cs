@@ -108,7 +108,7 @@ namespace MiteTix
 
         private void LoadData(string streamingAssetName)
         {
-            var streamingAssetPath = System.IO.Path.Combine(Application.streamingAssetsPath, streamingAssetName);
+            var streamingAssetPath = Path.Combine(Application.streamingAssetsPath, streamingAssetName);
             var json = File.ReadAllText(streamingAssetPath);
             var taskData = JsonUtility.FromJson<TaskData>(json);
             _tasks = taskData.Tasks;

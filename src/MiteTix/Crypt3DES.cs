@@ -51,7 +51,7 @@ namespace MiteTix
                 tdes.Clear();
                 hashmd5.Clear();
             }
-            return (Convert.ToBase64String(encrypted));
+            return Convert.ToBase64String(encrypted);
         }
 
 

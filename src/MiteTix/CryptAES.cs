@@ -53,8 +53,7 @@ namespace MiteTix
             memStream.Close();
             cryptStream.Close();
             
-            String encryptedBase64 = Convert.ToBase64String(_encryptedBytes);
-            return encryptedBase64;
+            return Convert.ToBase64String(_encryptedBytes);
         }
 
         public String Decrypt(String cipherText)
@@ -77,8 +76,7 @@ namespace MiteTix
             deceStream.Close();
             crypStream.Close();
             
-            string plainText = UTF8Encoding.UTF8.GetString(_plainTextBytes, 0, _deceCount);
-            return plainText;
+            return UTF8Encoding.UTF8.GetString(_plainTextBytes, 0, _deceCount);
         }
     }
 }

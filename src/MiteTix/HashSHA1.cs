@@ -12,7 +12,7 @@ namespace MiteTix
             StringBuilder Sb = new StringBuilder();
 
             HashAlgorithm hash = SHA1.Create();
-            byte[] result = hash.ComputeHash(System.Text.Encoding.UTF8.GetBytes(value));
+            byte[] result = hash.ComputeHash(Encoding.UTF8.GetBytes(value));
 
             foreach (byte b in result)
                 Sb.Append(b.ToString("X2"));

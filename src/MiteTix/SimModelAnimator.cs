@@ -4,7 +4,6 @@ namespace MiteTix
 {
     // 设定模型状态
     // 使用无连接的动画，实际部件动画不连贯
-#pragma warning disable 0108
     [RequireComponent(typeof(Animator))]
     public class SimModelAnimator : MonoBehaviour, ISimModel, ISimModelCollider
     {

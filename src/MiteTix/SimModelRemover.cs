@@ -294,11 +294,10 @@ namespace MiteTix
 			// Snaps to the seated spot before tweening, so a take that interrupts a put still
 			// starts from zero.
 			transform.localPosition = Vector3.zero;
-			Vector3 unboundPostion = GetUnboundPosition();
 
 			// The tween lasts 0.5 s and the wait below is 1 s, so the move has ended before the
 			// state flips to Unbind.
-			LTDescr up = LeanTween.moveLocal(gameObject, unboundPostion, 0.5f);
+			LeanTween.moveLocal(gameObject, GetUnboundPosition(), 0.5f);
 			yield return new WaitForSeconds(1f);
 
 			_accessState = SimPart.AccessState.Unlock;
@@ -332,7 +331,7 @@ namespace MiteTix
 
 			transform.localPosition = GetUnboundPosition();
 
-			LTDescr up = LeanTween.moveLocal(gameObject, Vector3.zero, 0.5f);
+			LeanTween.moveLocal(gameObject, Vector3.zero, 0.5f);
 			yield return new WaitForSeconds(1f);
 
 			_accessState = SimPart.AccessState.Lock;

@@ -251,8 +251,7 @@ namespace MiteTix
         private void ShowPrompt(string message)
         {
             Debug.Log("<ShowPrompt> send message TaskHintShowHintMessage:" + message);
-            TaskHintShowHintMessage message2 = new TaskHintShowHintMessage(message);
-            Services.messageBus.Post(message2);
+            Services.messageBus.Post(new TaskHintShowHintMessage(message));
         }
     }
 }

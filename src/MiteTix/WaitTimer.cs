@@ -77,7 +77,7 @@ namespace MiteTix
             // Needs children named Progress, Progress/PieChart and Progress/PieTime; a missing one
             // throws on start.
             _progressTransform = transform.Find("Progress");
-            _pieChartTransform = transform.Find("Progress/PieChart"); ;
+            _pieChartTransform = transform.Find("Progress/PieChart");
 
             _pieTimerText = transform.Find("Progress/PieTime").GetComponent<Text>();
             _pieChartImage = _pieChartTransform.GetComponent<Image>();

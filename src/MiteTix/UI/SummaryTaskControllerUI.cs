@@ -89,7 +89,6 @@ namespace MiteTix.UI
 
         private void MakeSummaryTaskList()
         {
-            bool first = true;
             TaskModel taskModel;
             int itemCounter = 1;
 
@@ -107,8 +106,7 @@ namespace MiteTix.UI
                     SummaryTaskItemUI taskSummaryItem = newSummaryTaskItem.GetComponent<SummaryTaskItemUI>();
                     taskSummaryItem.subjectText.text = taskState.Value ? taskModel.SummaryDone : taskModel.SummaryUndone;
                     taskSummaryItem.infoText.text = taskModel.SummaryInfo;
-                    // first is always true, so this equals taskState.Value.
-                    taskSummaryItem.iconProgressDone.SetActive(taskState.Value == first);
+                    taskSummaryItem.iconProgressDone.SetActive(taskState.Value);
                     taskSummaryItem.iconProgressUndone.SetActive(!taskState.Value);
                     taskSummaryItem.iconProgressStop.SetActive(false);
                     taskSummaryItem.iconProgressText.gameObject.SetActive(true);
