@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public class EmailController : MonoBehaviour
 {
-    private CryptAES _crt;
+    private CryptAES _crypt;
 
     [SerializeField]
     private string taskId;
@@ -26,7 +26,7 @@ public class EmailController : MonoBehaviour
     [SerializeField]
     private Text errorMessage;
 
-    private bool isPopupActice;
+    private bool isPopupActive;
 
     [SerializeField]
     private string SMTPClient = "2y1WYvdqt8n/GxI+w+1ynw==";
@@ -44,7 +44,7 @@ public class EmailController : MonoBehaviour
 
     void OnEnable()
     {
-        isPopupActice = false;
+        isPopupActive = false;
         infoMessage.gameObject.SetActive(true);
         errorMessage.gameObject.SetActive(false);
     }
@@ -52,17 +52,17 @@ public class EmailController : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        _crt = new CryptAES();
+        _crypt = new CryptAES();
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (!isPopupActice && TaskController.instance.taskCompleted[taskId])
+        if (!isPopupActive && TaskController.instance.taskCompleted[taskId])
         {
             _crossroadEmail.SetActive(true);
             _background.SetActive(true);
-            isPopupActice = true; // By nie pojawial sie kilka razy 
+            isPopupActive = true; // By nie pojawial sie kilka razy 
         }
     }
 
@@ -73,14 +73,14 @@ public class EmailController : MonoBehaviour
 
         if(EmailSender.IsValidEmail(_emailToText.text))
         {
-            EmailSender.emailSettings.STMPClient = _crt.Decrypt(SMTPClient);
-            EmailSender.emailSettings.SMTPPort = Int32.Parse(_crt.Decrypt(SMTPPort));
-            EmailSender.emailSettings.UserName = _crt.Decrypt(UserName);
-            EmailSender.emailSettings.UserPass = _crt.Decrypt(UserPass);
+            EmailSender.emailSettings.SMTPClient = _crypt.Decrypt(SMTPClient);
+            EmailSender.emailSettings.SMTPPort = Int32.Parse(_crypt.Decrypt(SMTPPort));
+            EmailSender.emailSettings.UserName = _crypt.Decrypt(UserName);
+            EmailSender.emailSettings.UserPass = _crypt.Decrypt(UserPass);
 
             string body = string.Format(Body, _emailToText.text);
 
-            string mailTo = _crt.Decrypt(MailTo);
+            string mailTo = _crypt.Decrypt(MailTo);
             EmailSender.Send(mailTo, Subject, body, null, SendCompletedCallback);
         }
         else
@@ -90,9 +90,9 @@ public class EmailController : MonoBehaviour
         }
     }
 
-    void SendCompletedCallback(System.Object arg1, AsyncCompletedEventArgs arg2)
+    void SendCompletedCallback(object sender, AsyncCompletedEventArgs e)
     {
-        if (arg2.Error != null)
+        if (e.Error != null)
         {
             infoMessage.gameObject.SetActive(false);
             errorMessage.gameObject.SetActive(true);

@@ -9,7 +9,7 @@ public static class EmailSender
 {
     public class EmailSettings
     {
-        public string STMPClient;
+        public string SMTPClient;
         public int SMTPPort;
         public string UserName;
         public string UserPass;
@@ -34,7 +34,7 @@ public static class EmailSender
     /// </summary>
     public static void Send(string to, string subject, string body, string[] attachments, SendCompletedEventHandler callback)
     {
-        SmtpClient client = new SmtpClient(emailSettings.STMPClient, emailSettings.SMTPPort);
+        SmtpClient client = new SmtpClient(emailSettings.SMTPClient, emailSettings.SMTPPort);
         client.Credentials = new NetworkCredential(emailSettings.UserName, emailSettings.UserPass);
 
         MailMessage message = new MailMessage(emailSettings.UserName, to, subject, body);

@@ -15,12 +15,12 @@ public class ShowOnClick : MonoBehaviour
             return;
         }
 
-        Invoke("Showtarget", 0.2f);
+        Invoke("ShowTarget", 0.2f);
     }
     #endregion
 
     #region Private
-    private void Showtarget()
+    private void ShowTarget()
     {
         _target.SetActive(true);
     }

@@ -214,9 +214,9 @@ namespace Tests
             sim.UnlinkActiveModelFromPart("Screw");
             Assert.Equal(SimPart.AccessState.Unlock, screw.activeModel.accessState);
             string state;
-            Assert.True(sim.TryGetPartMaodelState("Screw", out state));
+            Assert.True(sim.TryGetPartModelState("Screw", out state));
             Assert.Equal("Unbind", state);
-            Assert.False(sim.TryGetPartMaodelState("Lever", out state));
+            Assert.False(sim.TryGetPartModelState("Lever", out state));
             Assert.Equal("", state);
 
             sim.SwitchAllToIdle();

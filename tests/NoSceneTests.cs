@@ -42,10 +42,10 @@ namespace Tests
             var factory = new Factory();
             var customer = new Customer();
             var stranger = new Customer();
-            logistic.RegistryFactory("fuses", factory);
-            logistic.RegistryCustomer(customer);
-            logistic.RegistryFactory("fuses", new Factory());
-            logistic.RegistryCustomer(customer);
+            logistic.RegisterFactory("fuses", factory);
+            logistic.RegisterCustomer(customer);
+            logistic.RegisterFactory("fuses", new Factory());
+            logistic.RegisterCustomer(customer);
             Assert.Equal(2, errors.Count);
 
             logistic.Order(customer, "fuses");

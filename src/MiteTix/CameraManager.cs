@@ -54,12 +54,12 @@ namespace MiteTix
             }
             else if (message.messageAction == ChangeCameraMessage.MessageAction.PostCurrent)
             {
-                ChangeCameraMessage message2 = new ChangeCameraMessage(
+                ChangeCameraMessage currentCameraMessage = new ChangeCameraMessage(
                     gameObject,
                     ChangeCameraMessage.MessageAction.Change,
                     GetCurrentCamName()
                 );
-                Services.messageBus.Post(message2);
+                Services.messageBus.Post(currentCameraMessage);
             }
         }
 

@@ -63,20 +63,20 @@ namespace MiteTix
             byte[] _cipherTextBytes = Convert.FromBase64String(cipherText);
 
             PasswordDeriveBytes _pwd = new PasswordDeriveBytes(options.Password, _salt, options.Algorithm, options.Iterations);
-            byte[] _deceKey = _pwd.GetBytes(options.KeySize / 8);
+            byte[] _decKey = _pwd.GetBytes(options.KeySize / 8);
 
             RijndaelManaged _algo = new RijndaelManaged();
             _algo.Mode = CipherMode.CBC;
-            ICryptoTransform decryptor = _algo.CreateDecryptor(_deceKey, _iv);
+            ICryptoTransform decryptor = _algo.CreateDecryptor(_decKey, _iv);
 
-            MemoryStream deceStream = new MemoryStream(_cipherTextBytes);
-            CryptoStream crypStream = new CryptoStream(deceStream, decryptor, CryptoStreamMode.Read);
+            MemoryStream memStream = new MemoryStream(_cipherTextBytes);
+            CryptoStream cryptStream = new CryptoStream(memStream, decryptor, CryptoStreamMode.Read);
             byte[] _plainTextBytes = new byte[_cipherTextBytes.Length];
-            int _deceCount = crypStream.Read(_plainTextBytes, 0, _plainTextBytes.Length);
-            deceStream.Close();
-            crypStream.Close();
+            int _decryptedCount = cryptStream.Read(_plainTextBytes, 0, _plainTextBytes.Length);
+            memStream.Close();
+            cryptStream.Close();
             
-            return UTF8Encoding.UTF8.GetString(_plainTextBytes, 0, _deceCount);
+            return UTF8Encoding.UTF8.GetString(_plainTextBytes, 0, _decryptedCount);
         }
     }
 }

@@ -9,15 +9,15 @@ namespace MiteTix
     {
         public String GetHash(String value)
         {
-            StringBuilder Sb = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             HashAlgorithm hash = SHA1.Create();
             byte[] result = hash.ComputeHash(Encoding.UTF8.GetBytes(value));
 
             foreach (byte b in result)
-                Sb.Append(b.ToString("X2"));
+                sb.Append(b.ToString("X2"));
 
-            return Sb.ToString();
+            return sb.ToString();
         }
     }
 }

@@ -14,8 +14,8 @@ namespace MiteTix
 		private GameObject 		_meshGameObject;
 
 		private Color 			_highlightColor;
-		private Color			_orginalColor;
-		private Color			_orginalEmissionColor;
+		private Color			_originalColor;
+		private Color			_originalEmissionColor;
 		private Color			_ghostColor;
 		private Renderer		_renderer;
 		private bool			_isGhost;
@@ -56,8 +56,8 @@ namespace MiteTix
 			_ghostColor = Config.instance.ghostColor;
 			// Reading .material gives this renderer its own material instance, so tinting affects
 			// only this part.
-			_orginalColor = _renderer.material.color;
-			_orginalEmissionColor = _renderer.material.GetColor("_EmissionColor");
+			_originalColor = _renderer.material.color;
+			_originalEmissionColor = _renderer.material.GetColor("_EmissionColor");
 			// Without this keyword, the _EmissionColor set later has no visible effect.
 			_renderer.material.EnableKeyword("_EMISSION");
         }
@@ -98,7 +98,7 @@ namespace MiteTix
             }
 			else
 			{
-                _renderer.material.SetColor("_EmissionColor", _orginalEmissionColor);
+                _renderer.material.SetColor("_EmissionColor", _originalEmissionColor);
                 return;
 			}
 		}

@@ -18,7 +18,7 @@ namespace MiteTix
             m_customers = new List<IHandleCustomer>();
         }
 
-        public void RegistryCustomer(IHandleCustomer customer)
+        public void RegisterCustomer(IHandleCustomer customer)
         {
             // Registration and removal lock the same list that Post reads, so a customer is never
             // added or removed while a dispatch checks it.
@@ -52,7 +52,7 @@ namespace MiteTix
             }
         }
 
-        public void RegistryFactory(string factoryName, IHandleFactory factory)
+        public void RegisterFactory(string factoryName, IHandleFactory factory)
         {
             lock (m_factories)
             {
@@ -69,7 +69,7 @@ namespace MiteTix
             }
         }
 
-        public void UnregistryFactory(string factoryName)
+        public void UnregisterFactory(string factoryName)
         {
             lock (m_factories)
             {

@@ -7,7 +7,7 @@ namespace MiteTix
 {
 	public class Player : MonoBehaviour
 	{
-		#region Public Mthods
+		#region Public Methods
         // check for input
         public static bool GetInputButtonDown(int button)
         {
@@ -64,8 +64,8 @@ namespace MiteTix
             // runtime
             if (_isHit)
             {
-                float _waitTimeTemp = (SimController.instance.tool == "_multitool_")? 0.1f : _waitTime;
-                _progress += Time.deltaTime * (1.0f / _waitTimeTemp);
+                float waitTime = (SimController.instance.tool == "_multitool_")? 0.1f : _waitTime;
+                _progress += Time.deltaTime * (1.0f / waitTime);
 
                 WaitTimer.instance.progress = _progress;
 
@@ -112,10 +112,10 @@ namespace MiteTix
 
                     if (_part.isAccident)
                     {
-                        UI.SummaryTaskControllerUIMessage message1 = new UI.SummaryTaskControllerUIMessage(
+                        UI.SummaryTaskControllerUIMessage message = new UI.SummaryTaskControllerUIMessage(
                             action: UI.SummaryTaskControllerUIMessage.Action.OpenAsAccident
                         );
-                        Services.messageBus.Post<UI.SummaryTaskControllerUIMessage>(message1);
+                        Services.messageBus.Post<UI.SummaryTaskControllerUIMessage>(message);
                         return;
                     }
 

@@ -57,8 +57,8 @@ namespace MiteTix
             var position = _restPosition + offset;
             transform.position = position;
 
-            var csm = new ChangeStateMessage(gameObject, _sender, _message);
-            Services.messageBus.Post<ChangeStateMessage>(csm);
+            var message = new ChangeStateMessage(gameObject, _sender, _message);
+            Services.messageBus.Post<ChangeStateMessage>(message);
         }
 
         void OnMouseUp()

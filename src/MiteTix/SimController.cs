@@ -81,7 +81,7 @@ namespace MiteTix
             }
         }
 
-        public bool TryGetPartMaodelState(string partName, out string modelStatus)
+        public bool TryGetPartModelState(string partName, out string modelStatus)
         {
             foreach (var part in _parts)
             {

@@ -27,12 +27,12 @@ namespace MiteTix
         /// Set once the chain ends; afterwards hint timers repeat the finish hint instead of a task
         /// hint.
         /// </summary>
-        private bool _isFinshed;
+        private bool _isFinished;
         /// <summary>
         /// -1 before the first Run, so the first hint of a task uses HintTime and later ones use
         /// HintRepeatTime.
         /// </summary>
-        private int _currenTaskIndex;
+        private int _currentTaskIndex;
         private Dictionary<string, bool> _taskCompleted;
 
         public Dictionary<string, bool> taskCompleted
@@ -49,9 +49,9 @@ namespace MiteTix
         /// </summary>
         public void OnMessage(ChangeStateMessage message)
         {
-            if (_isFinshed) return;
+            if (_isFinished) return;
             StopAllCoroutines();
-            Run(_currenTaskIndex);
+            Run(_currentTaskIndex);
             Debug.Log("<TaskController:RecriveChangeStateMessage> Sender:" + message.sender + " - Message(model status):" + message.message);
         }
 
@@ -64,13 +64,13 @@ namespace MiteTix
             //zdarzenie wyświetlenia podpowiedzi samo się sprawi, że wyświetli podpowiedź za daną ilość sekund
             if (message.entity.Equals(gameObject)) return;
             StopAllCoroutines();
-            if (_isFinshed)
+            if (_isFinished)
             {
                 WaitAndShowFinishHint();
             }
             else
             {
-                Run(_currenTaskIndex);
+                Run(_currentTaskIndex);
             }
         }
 
@@ -82,10 +82,10 @@ namespace MiteTix
         // Use this for initialization
         void Start()
         {
-            _isFinshed = false;
+            _isFinished = false;
             // Must be reset before Run(FIRST_TASK), otherwise the first task would be treated as a
             // repeat.
-            _currenTaskIndex = -1;
+            _currentTaskIndex = -1;
 
             _taskCompleted = new Dictionary<string, bool>();
             // Task Ids must be unique; Dictionary.Add throws on a duplicate Id.
@@ -119,15 +119,15 @@ namespace MiteTix
             string state;
             foreach (WaitForModel wf in Config.instance.tasks[taskIndex].WaitFor)
             {
-                bool isComplied = true;
+                bool isCompliant = true;
                 //skanowanie czy status części logistycznej dla danego task - jest zgodny 
                 foreach (StateModel sm in wf.State)
                 {
-                    if (SimController.instance.TryGetPartMaodelState(sm.Part, out state))
+                    if (SimController.instance.TryGetPartModelState(sm.Part, out state))
                     {
                         if (sm.ExpectedStatus != state)
                         {
-                            isComplied = false;
+                            isCompliant = false;
                             break;
                         }
                     } else
@@ -137,7 +137,7 @@ namespace MiteTix
                         return false;
                     }
                 }
-                if (isComplied)
+                if (isCompliant)
                 {
                     nextTaskIndex = GetTaskIndexByName(wf.NextTask);
                     return true;
@@ -171,7 +171,7 @@ namespace MiteTix
             if (taskIndex < 0 || taskIndex >= Config.instance.tasks.Length) return;
 
             int nextTask;
-            List<int> completerTask = new List<int>();
+            List<int> completedTasks = new List<int>();
             // Several tasks can complete in one call when the next one is already satisfied, each
             // adding one point to score.
             while (IsTaskCompleted(taskIndex, out nextTask))
@@ -179,13 +179,13 @@ namespace MiteTix
                 Services.messageBus.Post(new TaskHintCloseHintMessage(gameObject));
                 _taskCompleted[Config.instance.tasks[taskIndex].Id] = true;
                 ApplicationModel.score++;
-                completerTask.Add(taskIndex);
+                completedTasks.Add(taskIndex);
                 // A next task already completed in this pass means a cycle in the task file; the
                 // loop stops instead of running forever.
-                if (completerTask.Exists(element => element == nextTask))
+                if (completedTasks.Exists(element => element == nextTask))
                 {
                     string strTasks = "Antifreeze!!! ";
-                    foreach(int t in completerTask)
+                    foreach(int t in completedTasks)
                     {
                         strTasks += Config.instance.tasks[t].Id + " > ";
                     }
@@ -199,7 +199,7 @@ namespace MiteTix
                 if (nextTask == -1)
                 {
                     Debug.Log("Tasks finished!");
-                    _isFinshed = true;
+                    _isFinished = true;
                     ShowFinishHint();
                     return;
                 }
@@ -209,12 +209,12 @@ namespace MiteTix
             bool isTaskRepeat = false;
             // Running the same task again means its hint was already shown once, so the repeat
             // delay applies.
-            if (_currenTaskIndex == taskIndex)
+            if (_currentTaskIndex == taskIndex)
             {
                 isTaskRepeat = true;
             } else
             {
-                _currenTaskIndex = taskIndex;
+                _currentTaskIndex = taskIndex;
             }
 
             if (taskIndex < 0) return;

@@ -108,7 +108,7 @@ namespace MiteTix.Warehouse
         {
             if (message.action == WarehouseMessage.WarehouseAction.Open)
             {
-                OpenWoarehouse();
+                OpenWarehouse();
             }
             else if (message.action == WarehouseMessage.WarehouseAction.Close)
             {
@@ -139,7 +139,7 @@ namespace MiteTix.Warehouse
         /// <summary>
         /// Clears the previous selection and preview on every open.
         /// </summary>
-        private void OpenWoarehouse()
+        private void OpenWarehouse()
         {
             _warehouseUI.SetActive(true);
             _partsReviewUI.SetActive(false);
