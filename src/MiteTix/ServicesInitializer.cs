@@ -4,8 +4,6 @@ namespace MiteTix
 {
     public class ServicesInitializer : MonoBehaviour
     {
-        public ServicesInitializer() { }
-
         /// <summary>
         /// Created in Awake so that subscribers calling Subscribe in Start find the bus; an
         /// existing bus is kept.

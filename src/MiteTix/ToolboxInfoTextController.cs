@@ -11,8 +11,6 @@ namespace MiteTix
 
         private Text _text;
 
-        public ToolboxInfoTextController() { }
-
         public void OnMessage(ToolBoxInfoMessage message)
         {
             if (message.action == ToolBoxInfoMessage.InfoAction.Show)

@@ -20,10 +20,6 @@ namespace MiteTix.UI
         [SerializeField]
         private float _delayTime = 0.2f;
 
-        public PartInfoHintUI()
-        {
-        }
-
         public void OnMessage(SimPartColliderMessage message)
         {
             if (message.action == SimPartColliderMessage.SimPartColliderAction.Enter)

@@ -19,10 +19,6 @@ namespace MiteTix.UI
         private string _currentTool;
         private SimPart _currentPart;
 
-        public WorkStateInfoUIController()
-        {
-        }
-
         public void OnMessage(ChangeToolMessage message)
         {
             _currentTool = message.toolName;

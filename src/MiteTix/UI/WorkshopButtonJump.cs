@@ -11,11 +11,6 @@ namespace MiteTix.UI
     {
         private Animation _animation;
 
-        public WorkshopButtonJump()
-        {
-
-        }
-
         public void OnMessage(PlayerMessage message)
         {
             if (message.action == PlayerMessage.PlayerAction.SuggestedTool)

@@ -45,10 +45,6 @@ namespace MiteTix.Warehouse
         //aktualny SimModelStorage[UI] użytkownika - używany w celu wyświetlenia szczegółowych info o elemencie
         private SimModelStorage _currentModel;
 
-        public WarehouseController()
-        {
-        }
-
         public void UIClickClose()
         {
             WarehouseMessage message = new WarehouseMessage(gameObject, WarehouseMessage.WarehouseAction.Close);
