@@ -4,10 +4,10 @@ namespace MiteTix
 {
     public class ChangeToolMessage
     {
-        // 操作对象: Assembly-SimPart
+        // The sending object
         public GameObject entity { get; private set; }
 
-        // 切换到的工具名称，如“Hand" "Screwdriver"
+        // The name of the new tool, e.g. "Hand" or "Screwdriver"
         public string toolName { get; private set; }
 
         public ChangeToolMessage(GameObject entity, string toolName)

@@ -15,7 +15,7 @@ namespace MiteTix
         [SerializeField]
         PushAxis _pushAxis;
 
-        // 0表示起始点，1表示终点
+        // 0 is the rest position, 1 moves the button by its full size along the axis
         [SerializeField, Range(-1, 1)]
         float _strength = 0.5f;
 

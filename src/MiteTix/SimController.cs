@@ -4,7 +4,7 @@ namespace MiteTix
 {
     public class SimController : MonoBehaviour, IHandleMessage<ChangeToolMessage>, IHandleMessage<SimMessage>
     {
-        // 系统状态
+        // System state
         public enum WorkState
         {
             Init,
@@ -12,16 +12,16 @@ namespace MiteTix
             Disassembly,
         }
 
-        // 单件实例
+        // Singleton instance
         static SimController _instance;
 
-        // SimPart件
+        // The parts
         SimPart[] _parts;
 
-        // 工具名称
+        // Tool name
         string _tool;
 
-        // 当前状态
+        // Current state
         WorkState _workState;
 
         // Use this for initialization
@@ -48,20 +48,20 @@ namespace MiteTix
         // Update is called once per frame
         void Update()
         {
-            // 监听按键，将所有零部件切换到拆卸
+            // Escape switches every part to disassembly
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 SwitchAllToDisassembly();
             }
         }
 
-        // 初始化所有零部件
+        // Find all parts
         void InitParts()
         {
             _parts = FindObjectsOfType<SimPart>();
         }
 
-        // 状态切换到装配
+        // Switch to assembly
         void Assembly()
         {
             _workState = WorkState.Assembly;
@@ -71,7 +71,7 @@ namespace MiteTix
             }
         }
 
-        // 状态切换到拆卸
+        // Switch to disassembly
         void Disassembly()
         {
             _workState = WorkState.Disassembly;
@@ -126,13 +126,13 @@ namespace MiteTix
         }
 
         //// Properties
-        // 单件实例
+        // Singleton instance
         public static SimController instance { get { return _instance; } }
 
-        // 工具
+        // Tool
         public string tool { get { return _tool; } }
 
-        // 状态
+        // State
         public WorkState simState { get { return _workState; } }
 
         //// ChangeToolMessage

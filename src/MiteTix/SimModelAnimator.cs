@@ -2,8 +2,8 @@ using UnityEngine;
 
 namespace MiteTix
 {
-    // 设定模型状态
-    // 使用无连接的动画，实际部件动画不连贯
+    // A model with two states, Get and Put, shown by an Animator
+    // Its animations have no transitions, so the part does not move smoothly
     [RequireComponent(typeof(Animator))]
     public class SimModelAnimator : MonoBehaviour, ISimModel, ISimModelCollider
     {
@@ -55,7 +55,7 @@ namespace MiteTix
         }
 
 
-        //// ISimModel接口
+        //// ISimModel
         public SimPart part { get { return _parent; } }
 
         public SimPart.FlowModel flowModel { get { return SimPart.FlowModel.StateMachine; } }
@@ -76,20 +76,20 @@ namespace MiteTix
         }
 
 
-        //// 当上级访问状态切换
+        //// When the parent's access state changes
         public void UpdateAccessState()
         {
             _accessState = _parent.accessState;
             UpdateView();
         }
 
-        //// 装配
+        //// Assembly
         public void Assembly()
         {
             Debug.LogError("Unimplemented!");
         }
 
-        //// 解除装配
+        //// Link and unlink
         public void Link(SimPart.AccessState state)
         {
             _accessState = state;
@@ -103,7 +103,7 @@ namespace MiteTix
         }
 
 
-        //// 向动画组件发送事件信息
+        //// Send the state to the Animator
         void Get()
         {
             _animator.SetBool("Open", true);
@@ -119,7 +119,7 @@ namespace MiteTix
         }
 
 
-        ////// 视图通讯
+        ////// View
         void UpdateView()
         {
             if (accessState == SimPart.AccessState.Lock)
