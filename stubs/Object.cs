@@ -14,8 +14,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public Type requiredComponent;
+		public RequireComponent(Type requiredComponent) { this.requiredComponent = requiredComponent; }
 	}
 
 	public class Object
@@ -74,7 +74,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+				if (!r.requiredComponent.IsAbstract && GetComponent(r.requiredComponent) == null) AddComponent(r.requiredComponent);
 			var c = Life.Attach(this, (Component)Activator.CreateInstance(type, true));
 			Life.Sync(c as MonoBehaviour);
 			return c;
