@@ -31,7 +31,7 @@ namespace UnityEngine
 			foreach (var c in Life.all.OfType<Collider>().Where(c => c.enabled && Life.Running(c)))
 			{
 				float t = Enter(ray, c.bounds);
-				if (t <= maxDistance && t < hitInfo.distance) hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) };
+				if (t <= maxDistance && t < hitInfo.distance) hitInfo = new RaycastHit { collider = c, distance = t };
 			}
 			return hitInfo.collider != null;
 		}
