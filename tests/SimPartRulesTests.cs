@@ -2,6 +2,7 @@ using MiteTix;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Example;
 using static Example.Scenes;
 
 namespace Tests
@@ -11,17 +12,11 @@ namespace Tests
     {
         SimPart _screw, _cover, _fuse;
 
-        static SimPart Part(string name, SimPart[] access, SimPart[] assembly)
+        /// <summary>A part of the start's machine with a removable model, free of dependencies.</summary>
+        static SimPart Part(string name)
         {
-            GameObject go = new GameObject(name);
-            SimPart part = go.AddComponent<SimPart>();
-            Set(part, "_accessDepend", access);
-            Set(part, "_assemblyDepend", assembly);
-            Set(part, "_tool", "Hand");
-            GameObject model = new GameObject(name + "Model");
-            model.transform.SetParent(go.transform);
-            model.AddComponent<BoxCollider>();
-            model.AddComponent<SimModelRemover>();
+            SimPart part = Scenes.Part(null, name, 0f, 0f, "Hand");
+            Remover(part, name + "Model");
             return part;
         }
 
@@ -32,9 +27,11 @@ namespace Tests
                 new GameObject("Services").AddComponent<ServicesInitializer>();
                 new GameObject("Config").AddComponent<Config>();
                 new GameObject("SimController").AddComponent<SimController>();
-                _screw = Part("Screw", new SimPart[0], new SimPart[0]);
-                _cover = Part("Cover", new[] { _screw }, new SimPart[0]);
-                _fuse = Part("Fuse", new[] { _cover }, new SimPart[0]);
+                _screw = Part("Screw");
+                _cover = Part("Cover");
+                _fuse = Part("Fuse");
+                Set(_cover, "_accessDepend", new[] { _screw });
+                Set(_fuse, "_accessDepend", new[] { _cover });
                 Set(_screw, "_assemblyDepend", new[] { _cover });
             });
             SceneManager.LoadScene("Parts");
